@@ -1,0 +1,214 @@
+using System.Collections.Generic;
+using UnityEngine;
+using MilkBubble;
+
+// 难度等级
+public class HellLevel : Level, ILevel
+{
+    public event GameCompletedEventHandler gameCompletedEventHandler;
+    public event BallBoomEventHandler ballBoomEventHandler;
+
+    /// <summary>
+    /// Hell mode: limit starts at 6, the lowest, and the game is won at level 11.
+    /// </summary>
+    public HellLevel(): base()
+    {
+        _type = LevelType.Hell;
+
+        initMaxBallCount = 6;
+        _maxBallCount = initMaxBallCount;
+
+        completeLevel = 11;
+    }
+
+    // 新手引导提示
+    public Transform levelTip()
+    {
+        return createTip("Level1Tip").transform;
+    }   
+
+    public void initBalls(List<SBall> balls)
+    {
+        foreach (var bat in balls)
+        {
+            var ball = this.instantiateBall(bat.level, false);
+            var ballObject = ball.gameObject;
+            var ballInfo = bat.GetPosition();
+            ballObject.transform.position = new Vector3(ballInfo.x, ballInfo.y, ballInfo.z);
+
+            this.addBallObject(ballObject);
+            base.displayedLevels.Add(ball.level);
+
+            var ballRigidbody = ballObject.GetComponent<Rigidbody2D>();
+            ballRigidbody.velocity = bat.GetVelocity();
+            ballRigidbody.angularVelocity = bat.angularVelocity;
+        }
+    }
+
+    // 生成四个随机的球
+    public void initBalls()
+    {
+        if (tipObject)
+        {
+            return;
+        }
+
+        var randomBallPostion = new List<Vector2>();
+        // 生成四个球
+        // 4-level * 3-count = 12
+        for (var i = 0; i < 4; i++)
+        {
+            // Only levels 1 and 2 can appear; the int upper bound is exclusive.
+            var ball = this.instantiateBall(Random.Range(1, 3), false); // 初始阶段只有1 2 级球
+            // 12 * 12 = 144
+            float randomX;
+            float randomY;
+            while (true)
+            {
+                randomX = Random.Range(0, 12);
+                randomY = Random.Range(0, 12);
+                // 可防止初始化时两个球重合
+                if (randomBallPostion.Count != 0)
+                {
+                    var isExist = false;
+                    foreach (var position in randomBallPostion)
+                    {
+                        // Rejects a cell sharing a row or a column with any earlier ball.
+                        if (System.Math.Abs(position.x - randomX) < 0.001 ||
+                            System.Math.Abs(position.y - randomY) < 0.001)
+                        {
+                            isExist = true;
+                            break;
+                        }
+                    }
+                    if (!isExist)
+                    {
+                        break;
+                    }
+                }
+                else
+                {
+                    break;
+                }
+            }
+            var x = (float)(1.1666666f * (randomX - 6));
+            var y = (float)(1.0833334f * (randomY - 1));
+            var ballObject = ball.gameObject;
+            ballObject.transform.position = new Vector3(x, y, ballObject.transform.position.z);
+            randomBallPostion.Add(new Vector2(randomX, randomY));
+
+            this.addBallObject(ballObject);
+            this.displayedLevels.Add(ball.level);
+
+            ball.show();
+        };
+    }
+
+    // 射击
+    public void shoot(float angle, Vector2 position)
+    {
+        var ball = this.instantiateBall(1);
+
+        var speed = this._ballSpeed;
+        var x = speed * Mathf.Cos(angle * 3.14f / 180);
+        var y = speed * Mathf.Sin(angle * 3.14f / 180);
+
+        var ballObject = ball.gameObject;
+        ballObject.transform.position = new Vector3(position.x, position.y, ballObject.transform.position.z);
+        ball.gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector2(x,y));
+
+        this.addBallObject(ballObject, true);
+    }
+
+    public void ballBoom(GameObject ballObject, GameObject otherBallObject)
+    {
+        removeBallObject(ballObject);
+
+        var ball = ballObject.GetComponent<Ball>();
+        if (ball.level == this.completeLevel)
+        {
+            Level.vibrate();
+            this.shakeBorder();
+        }
+        else
+        {
+            Level.taptic(1);
+        }
+        var otherBall = otherBallObject.GetComponent<Ball>();
+        // 完成游戏
+        if (ball.level == this.completeLevel)
+        {
+            // 产生新球后不得继续射击
+            this._canShoot = false;
+            // otherball比较靠上, 在上面则完成游戏
+            if (ball.index >= otherBall.index)
+            {
+                if (this.gameCompletedEventHandler != null)
+                {
+                    this.gameCompletedEventHandler();
+                }
+            }
+        }
+
+        // 回弹
+        if (this.ballBoomEventHandler != null)
+        {
+            this.ballBoomEventHandler(ballObject);
+        }
+
+        if (ball.level != this.completeLevel)
+        {
+
+            // 是否需要添加
+            if (this.displayedLevels.IndexOf(otherBall.level) == -1)
+            {
+                this.showNewBallTip(otherBallObject);
+                this.displayedLevels.Add(otherBall.level);
+
+               int count;
+               // Growth by merged level: 0 below 3, 1 for 3-6, 2 for 7, 1 for 8, 2 from 9 up; 0
+               // leaves the limit unchanged.
+               if (ball.level >= 10)
+                {
+                    count = 2;
+                }
+               else if (ball.level >= 9)
+                {
+                    count = 2;
+                }
+               else if (ball.level >= 8)
+                {
+                    count = 1;
+                }
+               else if (ball.level >= 7)
+                {
+                    count = 2;
+                }
+                else if (ball.level >= 3)
+                {
+                    count = 1;
+                }
+               else 
+                {
+                    count = 0; 
+                }
+                if (count > 0)
+                {
+                    this.addMaxBallCount(count);
+                }
+            }
+
+        }
+    }
+    /// <summary>
+    /// Only hides the balls; they stay counted.
+    /// </summary>
+    public void hideAllBalls()
+    {
+        foreach (var ballObject in this._ballGameObjects)
+        {
+            var ball = ballObject.GetComponent<Ball>();
+            ball.hide();
+        }
+    }
+}

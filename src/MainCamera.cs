@@ -1,0 +1,26 @@
+using UnityEngine;
+using MilkBubble;
+
+public class MainCamera : MonoBehaviour
+{
+    float devWidth = 18.75f;
+
+    void Start()
+    {
+        // Sets the background to a dark or light theme colour each time the theme switch message
+        // arrives.
+        WQMessenger.AddListener<bool>(WQNotification.WQThemeSwitchNotification, isDark =>
+        {
+            var mainCamera = GetComponent<Camera>(); //获取摄像机
+            mainCamera.backgroundColor = isDark ? new Color(24f / 255f, 23f / 255f, 25f / 255f) : new Color(223f / 255f, 224f / 255f, 232f / 255f);
+        });
+    }
+
+    void FixedUpdate()
+    {
+    }
+    void Update()
+    {
+
+    }
+}
