@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using MilkBubble;
 
 // 难度等级（进阶游戏 endless）
 public class EndlessLevel : Level, ILevel

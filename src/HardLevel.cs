@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using MilkBubble;
 
 // 难度等级
 public class HardLevel : Level, ILevel

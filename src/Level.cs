@@ -3,41 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using MilkBubble;
-
-//当Ball碰撞后触发
-public delegate void BallCountChangedEventHandler(int oldCount, int newCount, int addCount);
-
-//当Ball碰撞后触发
-public delegate void BallCountFullEventHandler(bool isFull);
-
-public delegate void ShakeBorderEventHandler();
-
-public delegate void NewBallEventHandler(Vector2 position, Vector2 lastVelocity);
-
-// 游戏等级（规则）
-public interface ILevelProperty
-{
-	event BallCountChangedEventHandler ballCountChangedEventHandler;
-	event BallCountFullEventHandler ballCountFullEventHandler;
-	event ShakeBorderEventHandler shakeBorderEventHandler;
-	event NewBallEventHandler newBallEventHandler;
-	LevelState state { get; set; }
-
-	// 几个属性不能更改
-	LevelType type { get; }
-	int index { get; set; }
-	SaveData saveData { get; set; }
-	int ballSpeed { get; }
-	int shoots { get; }
-	bool canShoot { get; }
-	int maxBallCount { get; set;}
-	int maxBallLevel { get; }
-
-	// 新加的属性
-	GameObject startIgnoreWallObject { get; set; }
-	List<GameObject> ballGameObjects { get; }
-}
 
 public interface ILevelProtected
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MilkBubble;
 
 public class MainCamera : MonoBehaviour
 {

@@ -284,12 +284,12 @@ public class MainManager : MonoBehaviour
             {
                 level = new Level1();
                 level.index = i;
-                level.state = LevelState.Unlock;
+                level.state = LevelState.Enabled;
             } else
             {
                 level = new EndlessLevel();
                 level.index = i;
-                level.state = LevelState.Lock;
+                level.state = LevelState.Disabled;
             }
 
             var levelBall = obj.GetComponent<LevelBall>();

@@ -8,6 +8,15 @@ public class SoundManager : MonoBehaviour
     public static SoundManager instance;
 
     public AudioClip[] _clips;
+
+    /// <summary>
+    /// Named clips: the value is the clip's index.
+    /// </summary>
+    public enum SoundType
+    {
+        Win = 0
+    }
+
     void Awake()
     {
         instance = this;
@@ -24,6 +33,10 @@ public class SoundManager : MonoBehaviour
         Play(i,1, loop);
 
 
+    }
+    public void Play(SoundType type, bool loop)
+    {
+        Play((int)type, loop);
     }
     public void Play(int i,float volume)
     {
