@@ -122,8 +122,9 @@ namespace UnityEngine
                     b.awoken = true;
                     Call(b, "Awake");
                 }
-                if (b.enabled && b)
+                if (b.enabled && b && !b.onEnabled)
                 {
+                    b.onEnabled = true;
                     Call(b, "OnEnable");
                 }
             }
@@ -158,6 +159,14 @@ namespace UnityEngine
         /// </summary>
         static void StopAll(GameObject go)
         {
+            foreach (var b in go.components.OfType<MonoBehaviour>())
+            {
+                b.onEnabled = false;
+            }
+            foreach (var child in go.transform.children)
+            {
+                StopAll(child.gameObject);
+            }
             foreach (var c in coroutines)
             {
                 for (var t = c.owner.transform; t != null; t = t._parent)
@@ -238,7 +247,7 @@ namespace UnityEngine
                     c.gameObject = go;
                     if (c is MonoBehaviour b)
                     {
-                        b.awoken = b.started = false;
+                        b.awoken = b.started = b.onEnabled = false;
                     }
                     go.components.Add(c);
                     map[comp] = c;

@@ -196,6 +196,7 @@ namespace UnityEngine
     {
         internal bool awoken;
         internal bool started;
+        internal bool onEnabled;
 
         public static void print(object message)
         {
