@@ -585,11 +585,12 @@ public class GManager : MonoBehaviour {
 
         manager.showGameOverMenu();
 
-        // The stored high score is only read and compared here; this method doesn't write it back.
+        // The stored high score is compared with this game's and written back.
         int highestScore = PlayerPrefs.GetInt("HighestScore", totalScore);
         if (highestScore < totalScore) {
             highestScore = totalScore;
         }
+        PlayerPrefs.SetInt("HighestScore", highestScore);
 
         unlockedNewModeObject.SetActive(false);
         if (isCompleted) {
@@ -659,6 +660,7 @@ public class GManager : MonoBehaviour {
     }
 
     public void BackHome() {
+        isEnd = false;
         SoundManager.instance.Play(SoundManager.SoundType.Win, true);
 
         // Deleting the save means a later launch starts fresh instead of resuming this game.

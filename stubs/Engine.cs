@@ -13,7 +13,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
         internal static double now;
         internal static int frame;
-        static double fixedTime;
+        internal static double fixedTime;
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         internal static MethodInfo FindMethod(Type type, string name)
@@ -260,6 +260,7 @@ namespace UnityEngine
                 return go;
             }
             var root = Copy(original, null);
+            root.name += "(Clone)";
             foreach (var c in added)
             {
                 for (var t = c.GetType(); t != typeof(Component); t = t.BaseType)
@@ -407,7 +408,7 @@ namespace UnityEngine
             Engine.coroutines.Clear();
             Engine.timers.Clear();
             Engine.prefabs.Clear();
-            Engine.now = 0;
+            Engine.now = Engine.fixedTime = 0;
             Time.time = 0;
             Time.timeScale = 1;
             Physics2D.Reset();
