@@ -159,23 +159,31 @@ namespace UnityEngine
         /// </summary>
         static void StopAll(GameObject go)
         {
-            foreach (var b in go.components.OfType<MonoBehaviour>())
-            {
-                b.onEnabled = false;
-            }
-            foreach (var child in go.transform.children)
-            {
-                StopAll(child.gameObject);
-            }
+            Disable(go);
             foreach (var c in coroutines)
             {
-                for (var t = c.owner.transform; t != null; t = t._parent)
+                for (var t = c.owner?.transform; t != null; t = t._parent)
                 {
                     if (t.gameObject == (object)go)
                     {
                         c.stopped = true;
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// The next activation runs OnEnable again, for the object and its children.
+        /// </summary>
+        static void Disable(GameObject go)
+        {
+            foreach (var b in go.components.OfType<MonoBehaviour>())
+            {
+                b.onEnabled = false;
+            }
+            foreach (var child in go.transform.children)
+            {
+                Disable(child.gameObject);
             }
         }
 

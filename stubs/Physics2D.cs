@@ -167,6 +167,7 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             var colliders = Live();
+            var bodyOf = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
             foreach (var body in Engine.All<Rigidbody2D>())
             {
                 if (!body)
@@ -177,13 +178,13 @@ namespace UnityEngine
                 body.transform.position += (Vector3)(body.velocity * dt);
                 foreach (var circle in colliders.OfType<CircleCollider2D>())
                 {
-                    if (circle.isTrigger || circle.attachedRigidbody != body)
+                    if (circle.isTrigger || bodyOf[circle] != body)
                     {
                         continue;
                     }
                     foreach (var wall in colliders.OfType<BoxCollider2D>())
                     {
-                        if (!wall.isTrigger && wall.attachedRigidbody != body && !ignored.Contains((circle, wall)))
+                        if (!wall.isTrigger && bodyOf[wall] != body && !ignored.Contains((circle, wall)))
                         {
                             Bounce(body, circle, wall);
                         }
@@ -201,8 +202,8 @@ namespace UnityEngine
                     {
                         (a, b) = (b, a);
                     }
-                    var bodyA = a.attachedRigidbody;
-                    var bodyB = b.attachedRigidbody;
+                    var bodyA = bodyOf[a];
+                    var bodyB = bodyOf[b];
                     if ((bodyA || bodyB) && bodyA != bodyB && !ignored.Contains((a, b)) && Touching(a, b))
                     {
                         now.Add((a, b));
