@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -230,6 +231,11 @@ public class RuleTests : Play
         var log = Log(() => Launch());
         Assert.False(ThemeManager.instance.isDark);
         Assert.Contains("False", log);
+        var bg = scene.camera.backgroundColor;
+        Assert.Equal((223f, 224f, 232f), (MathF.Round(bg.r * 255), MathF.Round(bg.g * 255), MathF.Round(bg.b * 255)));
+        Assert.Equal("FloorLight", scene.floor.GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal("BorderLight", scene.border.GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal("ThemeLight", scene.menuThemeButton.GetComponent<Image>().sprite.name);
     }
 
     [Fact]
