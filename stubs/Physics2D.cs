@@ -176,18 +176,19 @@ namespace UnityEngine
                 }
                 body.velocity *= 1 / (1 + body.drag * dt);
                 body.transform.position += (Vector3)(body.velocity * dt);
-                foreach (var circle in colliders.OfType<CircleCollider2D>())
+            }
+            foreach (var circle in colliders.OfType<CircleCollider2D>())
+            {
+                var body = bodyOf[circle];
+                if (circle.isTrigger || !body)
                 {
-                    if (circle.isTrigger || bodyOf[circle] != body)
+                    continue;
+                }
+                foreach (var wall in colliders.OfType<BoxCollider2D>())
+                {
+                    if (!wall.isTrigger && bodyOf[wall] != body && !ignored.Contains((circle, wall)))
                     {
-                        continue;
-                    }
-                    foreach (var wall in colliders.OfType<BoxCollider2D>())
-                    {
-                        if (!wall.isTrigger && bodyOf[wall] != body && !ignored.Contains((circle, wall)))
-                        {
-                            Bounce(body, circle, wall);
-                        }
+                        Bounce(body, circle, wall);
                     }
                 }
             }
