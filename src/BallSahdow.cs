@@ -8,11 +8,20 @@ public class BallSahdow : MonoBehaviour
     [SerializeField]
     Sprite dark;
 
+    WQCallback<bool> themeSwitched;
+
     void Awake()
     {
-        // Swaps this shadow sprite whenever the theme switch notification is sent.
-        WQMessenger.AddListener<bool>(WQNotification.WQThemeSwitchNotification, (isDark) => {
+        // Swaps this shadow sprite whenever the theme switch notification is sent, until the
+        // shadow is destroyed.
+        themeSwitched = (isDark) => {
             this.GetComponent<SpriteRenderer>().sprite = isDark ? dark : light;
-        });
+        };
+        WQMessenger.AddListener<bool>(WQNotification.WQThemeSwitchNotification, themeSwitched);
+    }
+
+    void OnDestroy()
+    {
+        WQMessenger.RemoveListener<bool>(WQNotification.WQThemeSwitchNotification, themeSwitched);
     }
 }

@@ -10,10 +10,13 @@ public class FloorPanel : MonoBehaviour
 
     void Start()
     {
-        // Swaps the floor sprite whenever the theme switch notification is sent.
-        WQMessenger.AddListener<bool>(WQNotification.WQThemeSwitchNotification, (isDark) => {
+        // Swaps the floor sprite whenever the theme switch notification is sent, and now, in case
+        // one was sent before this Start.
+        WQCallback<bool> updateTheme = (isDark) => {
             this.GetComponent<SpriteRenderer>().sprite = isDark ? dark : light;
-        });
+        };
+        WQMessenger.AddListener<bool>(WQNotification.WQThemeSwitchNotification, updateTheme);
+        updateTheme(ThemeManager.instance.isDark);
 
     }
 }

@@ -61,7 +61,7 @@ public class GManager : MonoBehaviour {
     [SerializeField]
     GameObject pauseMenuObject;
 
-    float touchAreaBeginAngle;
+    float touchAreaBeginAngle = -180;
     float shootAngle;
     bool isEnd;
     ILevel _level;
@@ -220,8 +220,8 @@ public class GManager : MonoBehaviour {
             GameOverProgress go = gameOverProgressObject.GetComponent<GameOverProgress>();
             if (isFull) {
                 go.startPlay();
-                // This subscribes again on every transition to full, so a level that fills more
-                // than once adds more handlers.
+                // Every transition to full subscribes, so the earlier subscription goes first.
+                go.gameOverProgressFinishEventHandler -= gameOverProgressFinishEventHandler;
                 go.gameOverProgressFinishEventHandler += gameOverProgressFinishEventHandler;
             } else {
                 go.upend();
@@ -670,7 +670,7 @@ public class GManager : MonoBehaviour {
         GameOverProgress go = gameOverProgressObject.GetComponent<GameOverProgress>();
         go.clear();
         shootAngle = 0;
-        touchAreaBeginAngle = 0;
+        touchAreaBeginAngle = -180;
         currentScore = 0;
         currentBoomCount = 0;
         totalScore = 0;
@@ -696,7 +696,7 @@ public class GManager : MonoBehaviour {
         SoundManager.instance.Stop();
         
         shootAngle = 0;
-        touchAreaBeginAngle = 0;
+        touchAreaBeginAngle = -180;
         currentScore = 0;
         currentBoomCount = 0;
         totalScore = 0;
@@ -725,10 +725,9 @@ public class GManager : MonoBehaviour {
 
             TipPanel t = pauseMenuObject.GetComponent<TipPanel>();
             // Time stops only when the menu's show animation completes, so the menu can finish
-            // animating. A handler is added on each pause.
-            t.showCompletedEventHandler += () => {
-                Time.timeScale = 0;
-            };
+            // animating. Each pause subscribes, so the earlier subscription goes first.
+            t.showCompletedEventHandler -= pauseMenuShowCompletedEventHandler;
+            t.showCompletedEventHandler += pauseMenuShowCompletedEventHandler;
 
         } else {
             Time.timeScale = 1f;
@@ -738,6 +737,10 @@ public class GManager : MonoBehaviour {
         }
     }
 
+
+    void pauseMenuShowCompletedEventHandler() {
+        Time.timeScale = 0;
+    }
 
     public void OnTargetClick() {
         Transform targetTransform =  gameCanvasObject.transform.Find("Target");

@@ -14,6 +14,8 @@ public class JoystickButton : MonoBehaviour {
                 GetComponent<MultipleSpriteButton>().currentSpriteIndex = 3;
             }
         });
+        // The current set is shown now, in case a theme message came before this Start.
+        GetComponent<MultipleSpriteButton>().currentSpriteIndex = 3;
     }
 
     void Update() {

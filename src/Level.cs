@@ -275,10 +275,10 @@ public class Level: ILevelProperty, ILevelProtected
     protected Ball instantiateBall(int level, bool isIgnoreBottomWall)
     {
         GameObject obj = (GameObject)Resources.Load("Prefabs/Ball");
-        // The name is set on the loaded prefab itself, before it is copied.
-        obj.name = "Ball_" + _ballGameObjects.Count;
 
         obj = GameObject.Instantiate(obj);
+        // The name is set on the copy, so the loaded prefab stays as it is.
+        obj.name = "Ball_" + _ballGameObjects.Count;
 
         var ball = obj.GetComponent<Ball>();
         ball.completeLevel = completeLevel;

@@ -294,6 +294,8 @@ public class MainManager : MonoBehaviour
 
             var levelBall = obj.GetComponent<LevelBall>();
             levelBall.level = level;
+            // The menu is rebuilt on each visit, so the handler added on an earlier one goes first.
+            levelBall.levelBallClickHandler -= new LevelBallClickHandler(levelBallClickHandler);
             levelBall.levelBallClickHandler += new LevelBallClickHandler(levelBallClickHandler);
         }
 

@@ -10,15 +10,17 @@ public class ShootButton : MonoBehaviour {
 
     void Start()
     {
-        // The listener is added in Start, so a theme message sent before Start runs never reaches
-        // this button.
-        WQMessenger.AddListener<bool>(WQNotification.WQThemeSwitchNotification, delegate (bool isDark) {
+        // A theme message sent before this Start never reaches the listener, so the current theme
+        // is applied here too.
+        WQCallback<bool> updateTheme = delegate (bool isDark) {
             GetComponent<Button>().image.sprite = isDark ? dark : light;
             // A new SpriteState leaves the highlighted and disabled sprites unset; only the
             // pressed sprite is replaced.
             SpriteState spriteState = new SpriteState();
             spriteState.pressedSprite = isDark ? pressedDark : pressedLight;
             GetComponent<Button>().spriteState = spriteState;
-        });
+        };
+        WQMessenger.AddListener<bool>(WQNotification.WQThemeSwitchNotification, updateTheme);
+        updateTheme(ThemeManager.instance.isDark);
     }
 }

@@ -12,12 +12,14 @@ public class ThemeSwitchButton : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Until the first broadcast, the button keeps the sprite set in the editor. No listener is
-        // ever removed.
-        WQMessenger.AddListener<bool>(WQNotification.WQThemeSwitchNotification, (isDark) =>
+        // A theme message sent before this Start never reaches the listener, so the current theme
+        // is applied here too. No listener is ever removed.
+        WQCallback<bool> updateTheme = (isDark) =>
         {
             GetComponent<Button>().image.sprite= isDark ? dark: light;
-        });
+        };
+        WQMessenger.AddListener<bool>(WQNotification.WQThemeSwitchNotification, updateTheme);
+        updateTheme(ThemeManager.instance.isDark);
     }
 
 

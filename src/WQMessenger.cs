@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Message hub: listeners are kept per message name, and a broadcast calls every listener of that
-/// name with its argument. Cleanup drops them all.
+/// name with its argument. RemoveListener drops one; Cleanup drops them all.
 /// </summary>
 public static class WQMessenger
 {
@@ -15,6 +15,13 @@ public static class WQMessenger
 			listeners[eventType] = new List<Delegate>();
 		}
 		listeners[eventType].Add(handler);
+	}
+
+	public static void RemoveListener<T>(string eventType, WQCallback<T> handler)
+	{
+		if (listeners.ContainsKey(eventType)) {
+			listeners[eventType].Remove(handler);
+		}
 	}
 
 	public static void Broadcast<T>(string eventType, T arg1)

@@ -327,6 +327,10 @@ namespace UnityEngine
             go.destroyed = true;
             foreach (var c in go.components)
             {
+                if (c is MonoBehaviour b && b.awoken)
+                {
+                    Call(b, "OnDestroy");
+                }
                 c.destroyed = true;
             }
             foreach (var child in go.transform.children)

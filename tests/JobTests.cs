@@ -78,6 +78,10 @@ public class JobTests : Play
         Assert.Single(Balls());
         Assert.Equal(1, Balls()[0].level);
         Assert.Equal("Balls:01/05", Text("Balls"));
+
+        Do("pause", "wait 1", "home", "wait 1", "levels");
+        var log = Log(() => Do("level 1"));
+        Assert.Single(log, line => line == "0");
     }
 
     [Fact]
@@ -269,7 +273,9 @@ public class JobTests : Play
         Do("easy", "wait 1");
         Assert.Equal("ShootLight", scene.shootButton.GetComponent<Image>().sprite.name);
         Assert.All(Balls(), b => Assert.Equal("BallShadowLight", b.transform.Find("Sub/BallShadow").GetComponent<SpriteRenderer>().sprite.name));
-        Do("pause", "wait 1", "theme");
+        Do("pause", "wait 1");
+        Assert.Equal("ThemeLight", scene.pauseThemeButton.GetComponent<Image>().sprite.name);
+        Do("theme");
         Assert.Equal("JoystickDark3", scene.joystick.GetComponent<Image>().sprite.name);
         Assert.All(Balls(), b => Assert.Equal("BallShadowDark", b.transform.Find("Sub/BallShadow").GetComponent<SpriteRenderer>().sprite.name));
     }

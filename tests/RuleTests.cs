@@ -236,6 +236,12 @@ public class RuleTests : Play
         Assert.Equal("FloorLight", scene.floor.GetComponent<SpriteRenderer>().sprite.name);
         Assert.Equal("BorderLight", scene.border.GetComponent<SpriteRenderer>().sprite.name);
         Assert.Equal("ThemeLight", scene.menuThemeButton.GetComponent<Image>().sprite.name);
+
+        Start("easy");
+        Do("pause", "wait 1");
+        Assert.Equal("ShootLight", scene.shootButton.GetComponent<Image>().sprite.name);
+        Assert.Equal("JoystickLight3", scene.joystick.GetComponent<Image>().sprite.name);
+        Assert.Equal("ThemeLight", scene.pauseThemeButton.GetComponent<Image>().sprite.name);
     }
 
     [Fact]
