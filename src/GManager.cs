@@ -139,8 +139,7 @@ public class GManager : MonoBehaviour {
         }
         set {
             this._totalScore = value;
-            GameObject go = totalScoreTextObject;
-            Text t = go.GetComponent<Text>();
+            Text t = totalScoreTextObject.GetComponent<Text>();
             // D5 pads to five digits, so 42 shows as "Score:00042".
             t.text = string.Format("Score:{0:D5}", value);
         }
@@ -288,18 +287,18 @@ public class GManager : MonoBehaviour {
     }
 
     public void OnPTrue() {
-        OnA(true);
+        OnPause(true);
     }
 
     public void OnPFalse() {
-        OnA(false);
+        OnPause(false);
     }
 
     /// <summary>
     /// Same save and restore as the application pause, driven explicitly. Pausing also destroys
     /// every ball object, so resuming rebuilds the balls purely from the save.
     /// </summary>
-    void OnA(bool pauseStatus) {
+    void OnPause(bool pauseStatus) {
         if (pauseStatus) {
 
             if (isEnd) {
