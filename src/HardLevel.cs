@@ -28,19 +28,19 @@ public class HardLevel : Level, ILevel
 
     public void initBalls(List<SBall> balls)
     {
-        foreach (var bat in balls)
+        foreach (var savedBall in balls)
         {
-            var ball = this.instantiateBall(bat.level, false);
+            var ball = this.instantiateBall(savedBall.level, false);
             var ballObject = ball.gameObject;
-            var ballInfo = bat.GetPosition();
-            ballObject.transform.position = new Vector3(ballInfo.x, ballInfo.y, ballInfo.z);
+            var position = savedBall.GetPosition();
+            ballObject.transform.position = new Vector3(position.x, position.y, position.z);
 
             this.addBallObject(ballObject);
             base.displayedLevels.Add(ball.level);
 
             var ballRigidbody = ballObject.GetComponent<Rigidbody2D>();
-            ballRigidbody.velocity = bat.GetVelocity();
-            ballRigidbody.angularVelocity = bat.angularVelocity;
+            ballRigidbody.velocity = savedBall.GetVelocity();
+            ballRigidbody.angularVelocity = savedBall.angularVelocity;
         }
     }
 
@@ -91,8 +91,8 @@ public class HardLevel : Level, ILevel
                     break;
                 }
             }
-            var x = (float)(1.1666666f * (randomX - 6));
-            var y = (float)(1.0833334f * (randomY - 1));
+            var x = 1.1666666f * (randomX - 6);
+            var y = 1.0833334f * (randomY - 1);
             var ballObject = ball.gameObject;
             ballObject.transform.position = new Vector3(x, y, ballObject.transform.position.z);
             randomBallPostion.Add(new Vector2(randomX, randomY));
