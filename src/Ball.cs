@@ -125,15 +125,14 @@ public class Ball : MonoBehaviour
 
     void Update()
     {
-        var ball = gameObject.GetComponent<Rigidbody2D>();
-        if (ball == null)
+        var rigidbody2D = gameObject.GetComponent<Rigidbody2D>();
+        if (rigidbody2D == null)
         {
             return;
         }
 
         subObject.transform.eulerAngles = new Vector3(0, 0, 0);
 
-        var rigidbody2D = gameObject.GetComponent<Rigidbody2D>();
         lastVelocity = rigidbody2D.velocity;
 
         if (isShowAnimation || isHideAnimation)
@@ -149,7 +148,7 @@ public class Ball : MonoBehaviour
         {
             // Animation playback follows speed, e.g. velocity 8 plays at double speed; skipped
             // while a boom plays so it runs at the speed set on merge.
-            animator.speed = this.GetComponent<Rigidbody2D>().velocity.magnitude / 4;
+            animator.speed = rigidbody2D.velocity.magnitude / 4;
         }
     }
 

@@ -38,10 +38,10 @@ public class JoystickButton : MonoBehaviour {
                 float axisX = Input.mousePosition.x - startAxisX;
                 // Every 60 pixels of drag moves one sprite step. Steps from -3 to +3 map to
                 // indices 0 to 6, and 3 is the centred sprite.
-                int axisY = (int)(axisX / 2) / 30;
-                if (Mathf.Abs(axisY) <= 3) {
-                    axisY = 3 + axisY;
-                    GetComponent<MultipleSpriteButton>().currentSpriteIndex = axisY;
+                int step = (int)(axisX / 2) / 30;
+                if (Mathf.Abs(step) <= 3) {
+                    step = 3 + step;
+                    GetComponent<MultipleSpriteButton>().currentSpriteIndex = step;
                 }
             } else if (Input.GetTouch(0).phase == TouchPhase.Ended) {
                 isTouchDown = false;
