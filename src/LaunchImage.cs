@@ -21,7 +21,7 @@ public class LaunchImage : MonoBehaviour {
         if (isHide) {
             // The alpha is Time.deltaTime / 2, about 0.008 at 60 fps, so the image drops to nearly
             // invisible at once and flickers with the frame rate.
-            GetComponent<Image>().color = new Color(1, 1, 1, (255 * (Time.deltaTime / 2) / 255));
+            GetComponent<Image>().color = new Color(1, 1, 1, Time.deltaTime / 2);
         }
     }
 }

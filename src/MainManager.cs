@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using static LevelBall;
 using UnityEngine.U2D;
 using System;
 
@@ -236,8 +235,7 @@ public class MainManager : MonoBehaviour
         gameMangerObject.SetActive(true);
         gameMenuObject.SetActive(true);
 
-        var main = gameMangerObject.GetComponent<GManager>();
-        main.startGame();
+        gmanager.startGame();
     }
 
 
@@ -295,8 +293,8 @@ public class MainManager : MonoBehaviour
             var levelBall = obj.GetComponent<LevelBall>();
             levelBall.level = level;
             // The menu is rebuilt on each visit, so the handler added on an earlier one goes first.
-            levelBall.levelBallClickHandler -= new LevelBallClickHandler(levelBallClickHandler);
-            levelBall.levelBallClickHandler += new LevelBallClickHandler(levelBallClickHandler);
+            levelBall.levelBallClickHandler -= levelBallClickHandler;
+            levelBall.levelBallClickHandler += levelBallClickHandler;
         }
 
         titleObject.SetActive(false);

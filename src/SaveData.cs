@@ -31,7 +31,7 @@ public class SaveData
     /// </summary>
     public static SaveData Load()
     {
-        var path = Path.Combine(LORNEREX.Utils.GetPathBasedOnOS(), "save.bin");;
+        var path = Path.Combine(LORNEREX.Utils.GetPathBasedOnOS(), "save.bin");
 
         if (!File.Exists(path))
         {
@@ -54,7 +54,7 @@ public class SaveData
     public static void Save(SaveData saveData)
     {
 
-        var path = Path.Combine(LORNEREX.Utils.GetPathBasedOnOS(), "save.bin");;
+        var path = Path.Combine(LORNEREX.Utils.GetPathBasedOnOS(), "save.bin");
 
         var json = JsonUtility.ToJson(saveData);
         // Replaces the whole file each time.
@@ -68,7 +68,7 @@ public class SaveData
     public static void Delete()
     {
 
-        var path = Path.Combine(LORNEREX.Utils.GetPathBasedOnOS(), "save.bin");;
+        var path = Path.Combine(LORNEREX.Utils.GetPathBasedOnOS(), "save.bin");
 
         if (!File.Exists(path)){ 
             return;

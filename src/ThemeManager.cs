@@ -1,5 +1,4 @@
 using UnityEngine;
-using static ThemeManager;
 
 public class ThemeManager : MonoBehaviour
 {
